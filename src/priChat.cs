@@ -1,0 +1,133 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Runtime.CompilerServices;
+
+namespace chat
+{
+    public partial class priChat : Form
+    {
+        public delegate void ReturnEventHandle(string contents, string sendto);
+        private ReturnEventHandle sendHandler;
+        public event ReturnEventHandle send
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { sendHandler += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { sendHandler -= value; }
+        }
+
+        public delegate void DieEventHandle(string chatw);
+        private DieEventHandle dieHandler;
+        public event DieEventHandle die
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { dieHandler += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { dieHandler -= value; }
+        }
+
+        public string chatWith;
+        public string chatName;
+
+        /// <summary>
+        /// Static, so every open priChat window shares this one slot for the incoming message.
+        /// </summary>
+        public static string[] passer;
+        public priChat(double opac, System.Drawing.Font tFont, string chatPart, string namee)
+        {
+            // This subscription to the static Form1.recieved is never removed.
+            Form1.recieved += new Form1.ReturnEventHandle(addMessage);
+
+            this.InitializeComponent();
+            this.Opacity = opac;
+            chat_out.Font=tFont;
+            this.Text = "Private Chat: " + chatPart;
+            this.chatWith = chatPart;
+            this.chatName = namee;
+        }
+        public delegate void GuidThreadCallBack();
+        private void addMessage(string[] e)
+        {
+            try
+            {
+                passer = e;
+                // Invoke blocks this thread until the UI thread has run addMessageThread, so the
+                // value in passer stays put during that run unless another window overwrites it
+                // first. After the form is disposed the call throws and only a line is written to
+                // the console.
+                this.Invoke(new GuidThreadCallBack(addMessageThread), null);
+            }
+            catch
+            {
+                Console.WriteLine("Error: invoke error");
+            }
+            
+        }
+        private void addMessageThread()
+        {
+            if (passer != null)
+            {
+                // Index 3 picks which conversation the message belongs to; index 1 is shown as the
+                // sender and index 0 as the text. Arrays shorter than four elements throw here.
+                if (passer[3] == chatName || passer[3] == chatWith)
+                {
+                    // New text is put before the old, so the newest message appears at the top.
+                    chat_out.Text = "\n" + passer[1] + " : " + "\n  " + passer[0] + chat_out.Text;
+                    if (chat_in.Focused == false)
+                    {
+                        Form1.FlashWindow(this.Handle, true);
+                    }
+                }
+            }
+            else
+            {
+                passer = null;
+            }
+        }
+        private void priChat_Load(object sender, EventArgs e)
+        {
+        }
+
+        private void chat_in_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            // A chat_in that holds only "\n" counts as empty and is not sent.
+            if (e.KeyChar == System.Convert.ToChar("\r") && chat_in.Text != "\n")
+            {
+                sendHandler(chat_in.Text, chatWith);
+                chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;
+                chat_in.Clear();
+            }
+            else
+            {
+                if (chat_in.Text == "\n")
+                {
+                    chat_in.Clear();
+                }
+            }
+        }
+
+        private void priChat_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // Throws if no handler was attached to die.
+            dieHandler(this.chatWith);
+        }
+
+        private void chat_send_Click(object sender, EventArgs e)
+        {
+            if (chat_in.Text != "\n")
+            {
+                sendHandler(chat_in.Text, chatWith);
+                chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;
+                chat_in.Clear();
+            }
+            else
+            {
+                if (chat_in.Text == "\n")
+                {
+                    chat_in.Clear();
+                }
+            }
+        }
+    }
+}

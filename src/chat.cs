@@ -22,7 +22,7 @@ namespace chat
         public static extern bool FlashWindow(IntPtr hwnd, Boolean bInvert);
         private int version = 13;
         public static string name = "noob";
-        public static float size = 10;
+        public static float size = 14.25F;
         private AboutBox about = new AboutBox();
         private OptionsBox options = new OptionsBox();
         /// <summary>

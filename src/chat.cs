@@ -51,10 +51,11 @@ namespace chat
             System.Threading.Thread.Sleep(1000);
             net.sendSpecial("_ClCount");
             net.sendSpecial("_ClAnnounce");
+            System.IO.Stream stream = null;
             try
             {
                 System.Net.WebClient client = new System.Net.WebClient();
-                System.IO.Stream stream = client.OpenRead("http://downloads.example/slackerchat/update.txt");
+                stream = client.OpenRead("http://downloads.example/slackerchat/update.txt");
                 System.IO.StreamReader reader = new System.IO.StreamReader(stream);
                 String content = reader.ReadLine();
                 // If no line starts with the marker, ReadLine returns null and StartsWith throws.
@@ -73,11 +74,17 @@ namespace chat
                         MessageBox.Show("There is a new version available.\nVisit http://downloads.example/slackerchat", "Notice");
                     }
                 }
-                stream.Close();
             }
             catch
             {
                 MessageBox.Show("If you connect to the internet, SlackerChat can check for updates", "Notice");
+            }
+            finally
+            {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
             }
 
         }
@@ -86,7 +93,11 @@ namespace chat
 
         void button1_Click(object sender, System.EventArgs e)
         {
-            net.sendMessage(chat_input.Text);
+            // As with Enter, an empty box, or one holding only the newline left by Enter, is not sent.
+            if (chat_input.Text != "\n" && chat_input.Text != "")
+            {
+                net.sendMessage(chat_input.Text);
+            }
             chat_input.Clear();
         }
 
@@ -157,9 +168,9 @@ namespace chat
 
         private void chat_input_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Enter sends the current text. A box holding only a newline, left by Enter on empty
-            // input, is cleared instead of sent.
-            if (e.KeyChar == Convert.ToChar("\r") && chat_input.Text != "\n") 
+            // Enter sends the current text. An empty box is not sent, and a box holding only a
+            // newline, left by Enter on empty input, is cleared instead of sent.
+            if (e.KeyChar == Convert.ToChar("\r") && chat_input.Text != "\n" && chat_input.Text != "") 
             {
                 net.sendMessage(chat_input.Text);
                 chat_input.Clear();
@@ -379,12 +390,13 @@ namespace chat
         }
         #endregion
         /// <summary>
-        /// Clears the list and count, then announces this client so receivers count and list it.
+        /// Clears the list and count, then asks every client, this one too, for a count reply, so
+        /// each is counted and listed again.
         /// </summary>
         private void toolStripSplitButton1_ButtonClick(object sender, EventArgs e)
         {
             net.ClientCount = 0;
-            net.sendSpecial("_ClCountRes");
+            net.sendSpecial("_ClCount");
             this.chat_list.Items.Clear();
         }
 
@@ -414,7 +426,7 @@ namespace chat
 
         private void chat_list_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            if(chat_list.SelectedItem != null)
+            if(chat_list.SelectedItem != null && this.PriChatEx((string)chat_list.SelectedItem) == false)
             {
                 int nextfree = nextPri();
                 if (nextfree < 0)
@@ -708,10 +720,17 @@ namespace chat
             {
                 if (UdpSocket.Available >= 0)
                 {
-                    // Datagrams longer than 1024 bytes are cut off. Unused buffer bytes decode as
+                    // Datagrams longer than 1024 bytes are cut off (Windows reports that as a
+                    // message-size error after filling the buffer). Unused buffer bytes decode as
                     // NUL characters and end up in the last split field.
                     byte[] recieved = new byte[1024];
-                    UdpSocket.Receive(recieved);
+                    try
+                    {
+                        UdpSocket.Receive(recieved);
+                    }
+                    catch (SocketException ex) when (ex.SocketErrorCode == SocketError.MessageSize)
+                    {
+                    }
                     string Sdata = System.Text.Encoding.ASCII.GetString(recieved, 0, recieved.Length);
                     string[] packet = Sdata.Split(Convert.ToChar("`"));
                     // Fewer than 2 fields is not a valid packet and is dropped.
@@ -761,8 +780,8 @@ namespace chat
         public void sendPrivate(string mes,string sendto)
         {
             // Goes to the whole group. Only the client whose nickname equals sendto treats it as
-            // private.
-            byte[] sendthis = Encoding.ASCII.GetBytes(mes + "`" + this.name() + "`" + this.IPAD + "`" + sendto + "`");
+            // private. Text is cut at its first backtick, as in sendMessage.
+            byte[] sendthis = Encoding.ASCII.GetBytes(mes.Split(Convert.ToChar("`"))[0] + "`" + this.name() + "`" + this.IPAD + "`" + sendto + "`");
             UdpSocket.SendTo(sendthis, SocketFlags.None, multiep);
         }
 

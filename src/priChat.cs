@@ -36,7 +36,7 @@ namespace chat
         public static string[] passer;
         public priChat(double opac, System.Drawing.Font tFont, string chatPart, string namee)
         {
-            // This subscription to the static Form1.recieved is never removed.
+            // This subscription to the static Form1.recieved is removed when the window closes.
             Form1.recieved += new Form1.ReturnEventHandle(addMessage);
 
             this.InitializeComponent();
@@ -68,9 +68,9 @@ namespace chat
         {
             if (passer != null)
             {
-                // Index 3 picks which conversation the message belongs to; index 1 is shown as the
-                // sender and index 0 as the text. Arrays shorter than four elements throw here.
-                if (passer[3] == chatName || passer[3] == chatWith)
+                // Indexes 1 and 3 pick which conversation the message belongs to; index 1 is shown
+                // as the sender and index 0 as the text. Arrays shorter than four elements throw here.
+                if ((passer[3] == chatName && passer[1] == chatWith) || (passer[3] == chatWith && passer[1] == chatName))
                 {
                     // New text is put before the old, so the newest message appears at the top.
                     chat_out.Text = "\n" + passer[1] + " : " + "\n  " + passer[0] + chat_out.Text;
@@ -91,8 +91,8 @@ namespace chat
 
         private void chat_in_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // A chat_in that holds only "\n" counts as empty and is not sent.
-            if (e.KeyChar == System.Convert.ToChar("\r") && chat_in.Text != "\n")
+            // A chat_in that is empty or holds only "\n" is not sent.
+            if (e.KeyChar == System.Convert.ToChar("\r") && chat_in.Text != "\n" && chat_in.Text != "")
             {
                 sendHandler(chat_in.Text, chatWith);
                 chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;
@@ -109,13 +109,14 @@ namespace chat
 
         private void priChat_FormClosing(object sender, FormClosingEventArgs e)
         {
+            Form1.recieved -= new Form1.ReturnEventHandle(addMessage);
             // Throws if no handler was attached to die.
             dieHandler(this.chatWith);
         }
 
         private void chat_send_Click(object sender, EventArgs e)
         {
-            if (chat_in.Text != "\n")
+            if (chat_in.Text != "\n" && chat_in.Text != "")
             {
                 sendHandler(chat_in.Text, chatWith);
                 chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;

@@ -217,13 +217,29 @@ namespace ChatTests
             Assert.True(Until(() => (int)Net("ClientCount") == 1));
         }
 
+        /// <summary>Answers each count request that the form receives, as another client named erin would.</summary>
+        static void Erin(object source, string[] packet)
+        {
+            if (packet.Length > 4 && packet[3] == "_ClCount")
+            {
+                Packet("null`erin`10.77.0.9`_ClCountRes`");
+            }
+        }
+
         [Fact]
         public void Job06Refresh()
         {
+            object net = Get(form, "net");
+            EventInfo recieved = net.GetType().GetEvent("recieved");
+            Delegate erin = Delegate.CreateDelegate(recieved.EventHandlerType, typeof(Jobs).GetMethod("Erin", All));
+            recieved.AddEventHandler(net, erin);
             Online().Add("zed");
             Control<ToolStripSplitButton>("toolStripSplitButton1").PerformButtonClick();
-            Assert.True(Until(() => Online().Count == 1 && (int)Net("ClientCount") == 1));
-            Assert.Equal(Form1.getName(), Online()[0]);
+            bool answered = Until(() => Online().Count == 2 && (int)Net("ClientCount") == 2);
+            recieved.RemoveEventHandler(net, erin);
+            Assert.True(answered);
+            Assert.Contains(Form1.getName(), Online().Cast<string>());
+            Assert.Contains("erin", Online().Cast<string>());
         }
 
         static priChat[] Private(string with)
@@ -252,15 +268,19 @@ namespace ChatTests
             list.SelectedItem = me;
             Call(form, "chat_list_MouseDoubleClick", list, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
             priChat self = Private(me).Single();
-            ((RichTextBox)Get(self, "chat_in")).Text = "note";
+            ((RichTextBox)Get(self, "chat_in")).Text = "note`cut";
             ((Button)Get(self, "chat_send")).PerformClick();
-            Assert.StartsWith("\n" + me + " :\n  note", Said(self));
-            Assert.True(Until(() => Said(self).StartsWith("\n" + me + " : \n  note\n" + me + " :\n  note")));
+            Assert.StartsWith("\n" + me + " :\n  note`cut", Said(self));
+            Assert.True(Until(() => Said(self).StartsWith("\n" + me + " : \n  note\n" + me + " :\n  note`cut")));
 
-            Private("hank")[0].Close();
+            priChat closed = Private("hank")[0];
+            closed.Close();
             Assert.Empty(Private("hank"));
+            Delegate handlers = (Delegate)typeof(Form1).GetField("recieved", All).GetValue(null);
+            Assert.DoesNotContain(closed, handlers.GetInvocationList().Select(d => d.Target));
             Packet("back`hank`10.77.0.9`" + me + "`");
             Assert.True(Until(() => Private("hank").Length == 1 && Said(Private("hank")[0]).Contains("back")));
+            Assert.DoesNotContain("back", Said(self));
         }
 
         [Fact]

@@ -106,7 +106,7 @@ namespace chat
 
         public delegate void ReturnEventHandle(string[] contents);
         public static event ReturnEventHandle recieved;
-        public delegate void GuidThreadCallBack();
+        public delegate void GuiThreadCallBack();
         public string[] passer;
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace chat
         private void addMessage(object sender, string[] e)
         {
             passer = e;
-            this.Invoke(new GuidThreadCallBack(this.addMessageThread));
+            this.Invoke(new GuiThreadCallBack(this.addMessageThread));
             if (e != null)
             {
                 if (recieved != null)

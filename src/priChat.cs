@@ -46,7 +46,7 @@ namespace chat
             this.chatWith = chatPart;
             this.chatName = namee;
         }
-        public delegate void GuidThreadCallBack();
+        public delegate void GuiThreadCallBack();
         private void addMessage(string[] e)
         {
             try
@@ -56,7 +56,7 @@ namespace chat
                 // value in passer stays put during that run unless another window overwrites it
                 // first. After the form is disposed the call throws and only a line is written to
                 // the console.
-                this.Invoke(new GuidThreadCallBack(addMessageThread), null);
+                this.Invoke(new GuiThreadCallBack(addMessageThread), null);
             }
             catch
             {

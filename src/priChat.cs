@@ -1,31 +1,16 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace chat
 {
     public partial class priChat : Form
     {
         public delegate void ReturnEventHandle(string contents, string sendto);
-        private ReturnEventHandle sendHandler;
-        public event ReturnEventHandle send
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add { sendHandler += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { sendHandler -= value; }
-        }
+        public event ReturnEventHandle send;
 
         public delegate void DieEventHandle(string chatw);
-        private DieEventHandle dieHandler;
-        public event DieEventHandle die
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add { dieHandler += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { dieHandler -= value; }
-        }
+        public event DieEventHandle die;
 
         public string chatWith;
         public string chatName;
@@ -94,7 +79,7 @@ namespace chat
             // A chat_in that is empty or holds only "\n" is not sent.
             if (e.KeyChar == System.Convert.ToChar("\r") && chat_in.Text != "\n" && chat_in.Text != "")
             {
-                sendHandler(chat_in.Text, chatWith);
+                send(chat_in.Text, chatWith);
                 chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;
                 chat_in.Clear();
             }
@@ -111,14 +96,14 @@ namespace chat
         {
             Form1.recieved -= new Form1.ReturnEventHandle(addMessage);
             // Throws if no handler was attached to die.
-            dieHandler(this.chatWith);
+            die(this.chatWith);
         }
 
         private void chat_send_Click(object sender, EventArgs e)
         {
             if (chat_in.Text != "\n" && chat_in.Text != "")
             {
-                sendHandler(chat_in.Text, chatWith);
+                send(chat_in.Text, chatWith);
                 chat_out.Text = "\n" + chatName + " :" + "\n  " + chat_in.Text + chat_out.Text;
                 chat_in.Clear();
             }

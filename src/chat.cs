@@ -723,20 +723,20 @@ namespace chat
                     // Datagrams longer than 1024 bytes are cut off (Windows reports that as a
                     // message-size error after filling the buffer). Unused buffer bytes decode as
                     // NUL characters and end up in the last split field.
-                    byte[] recieved = new byte[1024];
+                    byte[] buffer = new byte[1024];
                     try
                     {
-                        UdpSocket.Receive(recieved);
+                        UdpSocket.Receive(buffer);
                     }
                     catch (SocketException ex) when (ex.SocketErrorCode == SocketError.MessageSize)
                     {
                     }
-                    string Sdata = System.Text.Encoding.ASCII.GetString(recieved, 0, recieved.Length);
+                    string Sdata = System.Text.Encoding.ASCII.GetString(buffer, 0, buffer.Length);
                     string[] packet = Sdata.Split(Convert.ToChar("`"));
                     // Fewer than 2 fields is not a valid packet and is dropped.
-                    if (packet.Length >= 2 && receivedHandlers != null)
+                    if (packet.Length >= 2 && recieved != null)
                     {
-                        receivedHandlers(this, packet);
+                        recieved(this, packet);
                     }
                 }
                 Thread.Sleep(30);
@@ -801,21 +801,6 @@ namespace chat
             }
         }
         public delegate void ReturnEventHandle(object source, string[] contents);
-        private event ReturnEventHandle receivedHandlers;
-        /// <summary>
-        /// Wraps the private delegate field so outside code can only subscribe or unsubscribe, not
-        /// raise it.
-        /// </summary>
-        public event ReturnEventHandle recieved
-        {
-            add
-            {
-                receivedHandlers += value;
-            }
-            remove
-            {
-                receivedHandlers -= value;
-            }
-        }
+        public event ReturnEventHandle recieved;
     }
 }

@@ -19,7 +19,7 @@ namespace chat
         /// Static, so every open priChat window shares this one slot for the incoming message.
         /// </summary>
         public static string[] passer;
-        public priChat(double opac, System.Drawing.Font tFont, string chatPart, string namee)
+        public priChat(double opac, System.Drawing.Font tFont, string chatPart, string nickname)
         {
             // This subscription to the static Form1.recieved is removed when the window closes.
             Form1.recieved += new Form1.ReturnEventHandle(addMessage);
@@ -29,7 +29,7 @@ namespace chat
             chat_out.Font=tFont;
             this.Text = "Private Chat: " + chatPart;
             this.chatWith = chatPart;
-            this.chatName = namee;
+            this.chatName = nickname;
         }
         public delegate void GuiThreadCallBack();
         private void addMessage(string[] e)
